@@ -158,7 +158,7 @@ public class BalanceEngine : MonoBehaviour {
     	Debug.Log("Template: " + balanceEngineSubmitUrl);
         string url = balanceEngineSubmitUrl.Replace("@GAMEID@", VersionCheck.instance.gameId.ToString())
            .Replace("@VERSION@", Properties.instance.Get("Version"))
-           .Replace("@PLATFORM@", MachineCapabilities.CurrentOS != MachineOS.Windows ? "macos" : "windows")
+           .Replace("@PLATFORM@", MachineCapabilities.CurrentOS != OSPlatform.WINDOWS ? "macos" : "windows")
            .Replace("@PT@", GameConfig.instance.GetPrefAsString("PT", "0"))
            .Replace("@LK@", GameConfig.instance.GetPrefAsString("LK", ""))
            .Replace("@GIID@", GameConfig.instance.GetPrefAsString("GIID", "0"))

@@ -11,6 +11,7 @@ public class DebugEnableRTSUnits : GUIBehavior
         // Pressing the button once switches on every RTSUnit in objects tagged "Units". After that
         // it shows "Done" and does nothing.
         GUI.BeginGroup(layoutInfo.LayoutRect, "", "notitlewindow");
+            r = new Rect(0, 0, layoutInfo.LayoutRect.width, layoutInfo.LayoutRect.height);
         
             if (GUI.Button(r, hasEnabledUnits ? "Done" : "Optimize"))
             {

@@ -26,15 +26,15 @@ public class FPSClamp : MonoBehaviour
 
         if (deltaTime < theDeltaTime)
         {
-            numSleeps++;
             // The shortfall is converted to milliseconds. A frame that took 20 ms at a 33 ms
             // target sleeps 13 ms.
             int sleep = (int)((1000 * (theDeltaTime - deltaTime)));
-            sleepTime += sleep;
 
-            // Waits of 100 ms or more are skipped but still added to sleepTime.
+            // Waits of 100 ms or more are skipped and not counted.
             if (sleep < 100)
             {
+                numSleeps++;
+                sleepTime += sleep;
                 System.Threading.Thread.Sleep(sleep);
             }
         }

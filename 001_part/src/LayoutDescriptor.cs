@@ -55,4 +55,51 @@ public class LayoutDescriptor
     {
         stackParent = b;
     }        
+
+    /// <summary>
+    /// Places the panel on a screen of MachineCapabilities.EffectiveWidth x EffectiveHeight. Left
+    /// and Top sit one spacing from their edge, Right and Bottom one spacing from the far edge.
+    /// Center sits centred in the room the barriers leave, and no larger than that room.
+    /// StackCenter sits one spacing below its stack parent and StackBottom one spacing above its
+    /// own; with no stack parent they place as Center and Bottom.
+    /// </summary>
+    public void UpdateLayoutRect()
+    {
+        float x = spacing;
+        float y = spacing;
+        float width = xSize;
+        float height = ySize;
+
+        if (horizontalAlignment == HorizontalAlignment.Right)
+        {
+            x = MachineCapabilities.EffectiveWidth - spacing - xSize;
+        }
+        else if (horizontalAlignment == HorizontalAlignment.Center)
+        {
+            float room = MachineCapabilities.EffectiveWidth - xBarrierRight - xBarrierLeft;
+            width = Mathf.Min(xSize, room);
+            x = xBarrierLeft + (room - width) / 2;
+        }
+
+        if (verticalAlignment == VerticalAlignment.StackCenter && stackParent != null)
+        {
+            y = stackParent.layoutInfo.LayoutRect.yMax + spacing;
+        }
+        else if (verticalAlignment == VerticalAlignment.StackBottom && stackParent != null)
+        {
+            y = stackParent.layoutInfo.LayoutRect.yMin - spacing - ySize;
+        }
+        else if (verticalAlignment == VerticalAlignment.Bottom || verticalAlignment == VerticalAlignment.StackBottom)
+        {
+            y = MachineCapabilities.EffectiveHeight - spacing - ySize;
+        }
+        else if (verticalAlignment != VerticalAlignment.Top)
+        {
+            float room = MachineCapabilities.EffectiveHeight - yBarrierBottom - yBarrierTop;
+            height = Mathf.Min(ySize, room);
+            y = yBarrierTop + (room - height) / 2;
+        }
+
+        layoutRect = new Rect(x, y, width, height);
+    }
 }

@@ -88,8 +88,13 @@ public class PauseState : MonoBehaviour
     /// <param name="p"></param>
     public static void SetPaused(bool p)
     {
-        // User pause does not update pauseTime. Only meta pause changes add to it.
+        // The combined state is captured before the change so UpdatePauseTime can detect a
+        // transition.
+        wasPaused = IsPaused();
         isPaused = p;
+
+        UpdatePauseTime();
+
         DoCallbacks();
     }
 

@@ -302,18 +302,18 @@ public class SimplePathFollower : Navigator
                 Debug.Log("JJJJJJJ");
             }
 
-            // 56.25 is 7.5 squared: inside 7.5 units the speed scales with squared distance, so at
-            // 5 units it is 25/56.25, about 44% of the full rate. The branch after this one can
-            // never run, because any value under 25 is also under 56.25.
-            if (sqrMag < 56.25f)
-            {
-                newRate = newRate * (sqrMag / 56.25f);
-            }
-            else if (sqrMag < 25)
+            // Inside 5 units (25 squared) the unit stops. Between 5 and 7.5 units (56.25 squared)
+            // the speed scales with squared distance, so at 5 units it is 25/56.25, about 44% of
+            // the full rate.
+            if (sqrMag < 25)
             {
                 newRate = 0.0f;
                 turnRate = 0.0f;
                 this.turnRate = turnRate;
+            }
+            else if (sqrMag < 56.25f)
+            {
+                newRate = newRate * (sqrMag / 56.25f);
             }
         }
 

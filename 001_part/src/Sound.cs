@@ -111,7 +111,7 @@ public class Sound
   public void Update() {
     polyphony = nextPolyphony;
     nextPolyphony = 0;
-    float pVol = baseVolume + (((polyphony < maxPolyphony) ? polyphony : maxPolyphony) * 0.02f);
+    float pVol = baseVolume + (((polyphony < maxPolyphony) ? polyphony : maxPolyphony) * polyphonyIncrement);
     if(startOnWake && isContinuous) {
       if(!source.isPlaying) {
         source.volume = pVol;
@@ -160,6 +160,7 @@ public class Sound
       factory.StartSound(chainSound, Vector3.zero);
       wasPlaying = false;
     }
+    if(stopRequested) Stop();
     startRequested = false;
     stopRequested = false;
 

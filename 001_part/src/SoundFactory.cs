@@ -50,6 +50,7 @@ public class SoundFactory : MonoBehaviour
       }
     }
     isReady = true;
+    PauseState.AddPauseCallback((bool p, bool mp) => UpdatePauseState(p || mp));
   }
   public void Start() {
     if(!isStarted) {

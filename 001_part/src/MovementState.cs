@@ -1,0 +1,9 @@
+public enum MovementState
+{
+    Idle,
+    Walking,
+    Running,
+    FlagIdle,
+    FlagWalking,
+    FlagRunning
+}
