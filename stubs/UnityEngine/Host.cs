@@ -154,6 +154,7 @@ namespace UnityEngine
             clicks.Clear();
             PlayerPrefs.DeleteAll();
             RenderSettings.fog = false;
+            Time.time = 0f;
         }
     }
 
@@ -165,7 +166,7 @@ namespace UnityEngine
         /// Game time moves by this fixed step each frame, so runs repeat.
         /// </summary>
         public static float deltaTime = 0.02f;
-        public static float time { get; private set; }
+        public static float time { get; internal set; }
 
         public static float realtimeSinceStartup
         {

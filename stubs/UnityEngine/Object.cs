@@ -69,6 +69,19 @@ namespace UnityEngine
             return null;
         }
 
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = new List<Object>();
+            foreach (GameObject g in Host.Live())
+            {
+                if (g.active)
+                {
+                    found.AddRange(g.components.FindAll(c => type.IsInstanceOfType(c)));
+                }
+            }
+            return found.ToArray();
+        }
+
         /// <summary>
         /// A copy of the GameObject with copies of its components and their public field values;
         /// references to the original object or its components point at the copy.

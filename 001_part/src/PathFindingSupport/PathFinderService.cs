@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Threading;
 
 namespace PathFindingSupport
@@ -8,11 +9,13 @@ namespace PathFindingSupport
     public delegate void PathFinderDelegate(NavPath path);
 
     /// <summary>
-    /// Runs path searches off the main thread, on the grid manager's finder.
+    /// Runs path searches in turn on a worker thread of its own, off the main thread, on the grid
+    /// manager's finder.
     /// </summary>
     public class PathFinderService
     {
         private static PathFinderService s_Instance;
+        private BlockingCollection<ThreadStart> work = new BlockingCollection<ThreadStart>();
 
         public static PathFinderService instance
         {
@@ -21,15 +24,26 @@ namespace PathFindingSupport
                 if (s_Instance == null)
                 {
                     s_Instance = new PathFinderService();
+                    Thread worker = new Thread(s_Instance.Run);
+                    worker.IsBackground = true;
+                    worker.Start();
                 }
                 return s_Instance;
+            }
+        }
+
+        private void Run()
+        {
+            foreach (ThreadStart job in work.GetConsumingEnumerable())
+            {
+                job();
             }
         }
 
         public void AddWork(int startIndex, int targetIndex, PathFinderDelegate pfd)
         {
             PathFinder finder = GridManager.instance.GetFinder();
-            ThreadPool.QueueUserWorkItem(delegate { pfd(finder.FindPath(startIndex, targetIndex)); });
+            work.Add(delegate { pfd(finder.FindPath(startIndex, targetIndex)); });
         }
     }
 }
