@@ -29,7 +29,7 @@ public class ServicesTests
         BalanceEngine.PlayerHasSelected(BEComponent.NotApplicable);
         BalanceEngine.SetDataVersion(3);
         BalanceEngine.SetSuccessMetric(0.5);
-        Assert.Equal("3|WhenOrcsAttack|Archer,Wall|Wall|When Orcs Attack|0.50", BalanceEngine.GetPSD());
+        Assert.Equal("3|WhenOrcsAttack|Archer,Wall|Wall|Example Game|0.50", BalanceEngine.GetPSD());
 
         balance.NotifyServer();
         Scene.FramesUntil(() => server.log.Contains("balance record accepted from game 7: " + BalanceEngine.GetPSD()));

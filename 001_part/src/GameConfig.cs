@@ -11,7 +11,7 @@ public delegate void PreferencesCallback(object value);
 /// </summary>
 public class GameConfig : MonoBehaviour
 {
-    public string gameName = "When Orcs Attack";
+    public string gameName = "Example Game";
     public bool prefsAreLoaded = false;
 
     private static GameConfig s_Instance;
