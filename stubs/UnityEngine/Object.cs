@@ -55,18 +55,8 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (GameObject g in Host.Live())
-            {
-                if (g.active)
-                {
-                    Component c = g.GetComponent(type);
-                    if (c != null)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
+            Object[] found = FindObjectsOfType(type);
+            return found.Length > 0 ? found[0] : null;
         }
 
         public static Object[] FindObjectsOfType(Type type)
