@@ -47,7 +47,9 @@ public class UnitTests
     {
         GridManager.grid.GetNode(7).walkable = false;
         PathNode target = GridManager.grid.GetNode(12);
-        GameObject orc = AddUnit(GridManager.grid.GetNode(2).MidPnt, target);
+        GameObject orc = AddUnit(GridManager.grid.GetNode(2).MidPnt, null);
+        Host.RunFrame();
+        orc.GetComponent<SimplePathFollower>().SetTarget(target, false);
         List<object> states = orc.AddComponent<Listener>().states;
         List<int> visited = new List<int>();
         Scene.FramesUntil(() =>

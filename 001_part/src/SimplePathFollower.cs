@@ -132,7 +132,7 @@ public class SimplePathFollower : Navigator
         }
 
         // If we are currently unpaused and have a path update, then refresh the path.
-        if (state == 0 && unit.IsActive() && unit.isDummy == false)
+        if (state == 0 && unit.IsActive() && unit.isDummy == false && GetTarget() != null)
         {
             Node tNode = GetTarget();
 
