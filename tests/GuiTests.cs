@@ -104,6 +104,10 @@ public class GuiTests
         Assert.True(c.height < Screen.height - 120);
         Assert.Equal(c.yMax + 10, stacked.layoutInfo.LayoutRect.yMin);
         Assert.Equal(bottom.layoutInfo.LayoutRect.yMin - 10, onBottom.layoutInfo.LayoutRect.yMax);
+
+        top.enabled = false;
+        manager.UpdateLayouts();
+        Assert.True(centre.layoutInfo.LayoutRect.yMin < top.layoutInfo.LayoutRect.yMax);
     }
 
     [Fact]

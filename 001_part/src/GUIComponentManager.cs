@@ -79,6 +79,7 @@ public class GUIComponentManager : MonoBehaviour
             {
                 // The first pass fills the grid so the second pass can look up neighbours in any
                 // order.
+                System.Array.Clear(grid, 0, grid.Length);
                 foreach(GUIBehavior g in components)
                 {
                     g.layoutInfo.UpdateLayoutRect();
