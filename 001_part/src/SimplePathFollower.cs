@@ -82,21 +82,24 @@ public class SimplePathFollower : Navigator
     {
         if (pfd == null)
         {
+            // The name is read here on the main thread, since the delegate runs on the worker.
+            string followerName = name;
             pfd = delegate (NavPath np)
             {
                 // A result is kept only while a search is pending or no path is held, so a late
-                // result cannot overwrite a path that is already in use.
-                if (state == 1 || path == null)
+                // result cannot overwrite a path that is already in use. The check is made under the
+                // lock, so Update cannot change the state between the check and the write.
+                lock(this)
                 {
-                    lock(this)
+                    if (state == 1 || path == null)
                     {
                         path = np;
                         state = 2;
                     }
-                }
-                else
-                {
-                    Debug.LogWarning("" + name + ": Uh, state has changed out from under us.  Now is: " + state);
+                    else
+                    {
+                        Debug.LogWarning("" + followerName + ": Uh, state has changed out from under us.  Now is: " + state);
+                    }
                 }
             };
         }
