@@ -26,9 +26,9 @@ public class TargetSetManager : MonoBehaviour {
   void OnTriggerEnter(Collider c) { DoAdd(c.gameObject); }
   void OnTriggerExit(Collider c) {
     RTSEntity entity = (RTSEntity)c.gameObject.GetComponent("RTSEntity");
-    if(entity != null) {
+    if(entity != null && targets.Contains(entity)) {
       PerformRemoveCallback(entity);
-      if(targets.Contains(entity)) targets.Remove(entity);
+      targets.Remove(entity);
       targetSetVersion++;
     }
   }
