@@ -95,7 +95,7 @@ public class GUIComponentManager : MonoBehaviour
     
                     if (g.layoutInfo.verticalAlignment == VerticalAlignment.Center)
                     {
-                        GUIBehavior gTop = grid[0, (int)g.layoutInfo.horizontalAlignment];
+                        GUIBehavior gTop = grid[(int)VerticalAlignment.Top, (int)g.layoutInfo.horizontalAlignment];
                         if (gTop != null)
                         {
                             // The top barrier is yMax + yMin of the top panel, so its top margin
@@ -129,13 +129,13 @@ public class GUIComponentManager : MonoBehaviour
     
                     if (g.layoutInfo.horizontalAlignment == HorizontalAlignment.Center)
                     {
-                        GUIBehavior gLeft = grid[(int)g.layoutInfo.verticalAlignment, 0];
+                        GUIBehavior gLeft = grid[(int)g.layoutInfo.verticalAlignment, (int)HorizontalAlignment.Left];
                         if (gLeft != null)
                         {
                             xBL = (int)(gLeft.layoutInfo.LayoutRect.xMax + gLeft.layoutInfo.LayoutRect.xMin);
                         }
     
-                        GUIBehavior gRight = grid[(int)g.layoutInfo.verticalAlignment, 2];
+                        GUIBehavior gRight = grid[(int)g.layoutInfo.verticalAlignment, (int)HorizontalAlignment.Right];
                         if (gRight != null)
                         {
                             xBR = (int)(MachineCapabilities.EffectiveWidth - gRight.layoutInfo.LayoutRect.xMin);
