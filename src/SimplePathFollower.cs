@@ -26,7 +26,7 @@ public class SimplePathFollower : Navigator
     private float turnRate = 0f;
     private bool oldFlagState = false;
     protected bool targetIsTerminal = false;
-    private static bool debugDebug = false;
+    private static bool debugNoMovement = false;
    
     public override void OnStart()
     {
@@ -287,11 +287,11 @@ public class SimplePathFollower : Navigator
 
         // Set the movement rate
         float newRate = unit.attributes.ValueAsFloat(Attr.MovementRate);
-        if (debugDebug)
+        if (debugNoMovement)
         {
             newRate = 0f;
         }
-        float turnRate = newRate;
+        float newTurnRate = newRate;
 
         // Slow down pathing unit when close to a path.
         Vector3 dir = targetPos - prevStartPos;
@@ -311,8 +311,8 @@ public class SimplePathFollower : Navigator
             if (sqrMag < 25)
             {
                 newRate = 0.0f;
-                turnRate = 0.0f;
-                this.turnRate = turnRate;
+                newTurnRate = 0.0f;
+                this.turnRate = newTurnRate;
             }
             else if (sqrMag < 56.25f)
             {
@@ -327,7 +327,7 @@ public class SimplePathFollower : Navigator
             moveRate = newRate;
             // Turning uses the square root of the rate, so a rate of 4 turns at a Lerp factor of 2
             // per second.
-            this.turnRate = Mathf.Sqrt(turnRate);
+            this.turnRate = Mathf.Sqrt(newTurnRate);
 
             MovementState ms = unit.HasFlag() ? MovementState.FlagIdle : MovementState.Idle;
             float rate = moveRate;
