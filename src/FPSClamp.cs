@@ -10,12 +10,12 @@ public class FPSClamp : MonoBehaviour
     public int numSleeps = 0;
     public int sleepTime = 0;
     private float oldTime;
-    private float theDeltaTime;
+    private float targetDeltaTime;
 
     void OnEnable()
     {
         // At 30 fps the target frame time is about 0.0333 s.
-        theDeltaTime = (1f/fpsTarget);
+        targetDeltaTime = (1f/fpsTarget);
         oldTime = Time.realtimeSinceStartup;
     }
 
@@ -24,11 +24,11 @@ public class FPSClamp : MonoBehaviour
         float newTime = Time.realtimeSinceStartup;
         float deltaTime = newTime - oldTime;
 
-        if (deltaTime < theDeltaTime)
+        if (deltaTime < targetDeltaTime)
         {
             // The shortfall is converted to milliseconds. A frame that took 20 ms at a 33 ms
             // target sleeps 13 ms.
-            int sleep = (int)((1000 * (theDeltaTime - deltaTime)));
+            int sleep = (int)((1000 * (targetDeltaTime - deltaTime)));
 
             // Waits of 100 ms or more are skipped and not counted.
             if (sleep < 100)
