@@ -34,7 +34,7 @@ public class Replicate : MonoBehaviour
 
             Vector3 p = new Vector3(x, y, template.transform.position.z);
 
-            GameObject o = Instantiate(template, p, template.transform.rotation) as GameObject;
+            Instantiate(template, p, template.transform.rotation);
         }
     }
 }

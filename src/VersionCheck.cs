@@ -102,9 +102,9 @@ public class VersionCheck : MonoBehaviour {
       string checksum = CodingHelper.Md5Sum(GameConfig.instance.GetPrefAsString("GIID","0") + "|" + s[1] + "|GetPrefAsString");
       if(checksum == s[0]) {
         string[] chunks = s[1].Split(new char[]{'|'});
-        int foundIt = InputHelper.ParseInt(chunks[0]);
-        if(foundIt > -1) {
-          GameConfig.instance.SetPref("bi", InputHelper.ParseInt(chunks[0]));
+        int balanceIndex = InputHelper.ParseInt(chunks[0]);
+        if(balanceIndex > -1) {
+          GameConfig.instance.SetPref("bi", balanceIndex);
           GameConfig.instance.SetPref("bd", chunks[1]);
         }
       }
