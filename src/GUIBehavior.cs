@@ -2,10 +2,10 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// This class is the bridge between Unity3D OnGUI, GUIManager, and a thing that will want to do GUI stuff in the game.  Essentially,
+/// This class is the bridge between Unity3D OnGUI, GUIComponentManager, and a thing that will want to do GUI stuff in the game.  Essentially,
 /// it allows code to be responsible for itself, and synthesizes a container and coordinator for the OnGUI call back
-/// i.e. when writing a new window-based view, all you inherit from GUIComonent.  You then take care of registering
-/// yourself at initialization with Coordinator, and take care of rendering in OnSubGUI
+/// i.e. when writing a new window-based view, all you inherit from GUIBehavior.  You then take care of registering
+/// yourself at initialization with GUIComponentManager, and take care of rendering in OnSubGUI
 /// </summary>
 public abstract class GUIBehavior : AttributedBehaviour, IComparable
 {

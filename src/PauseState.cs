@@ -143,8 +143,6 @@ public class PauseState : MonoBehaviour
 
         // Copy the callbacks so that the list may change while they are being called.
         PauseCallback[] copiedCallbacks = new PauseCallback[callbacks.Count];
-        // A callback may add or remove callbacks while it runs, so the loop works on a copy of the
-        // list.
         callbacks.CopyTo(copiedCallbacks, 0);
         
         // Call each listener to give them the news
