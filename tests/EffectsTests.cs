@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: sound and music, pause, frame cap, plane bevel, replication, water and fog.
+/// Sound and music, pause, frame cap, plane bevel, replication, water and fog.
 /// </summary>
 public class EffectsTests
 {

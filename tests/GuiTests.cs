@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4: GUI panels, their layout, the debug button and region highlights.
+/// GUI panels, their layout, the debug button and region highlights.
 /// </summary>
 public class GuiTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: balance report, version check, balance update, licence and demo.
+/// Balance report, version check, balance update, licence and demo.
 /// </summary>
 public class ServicesTests
 {

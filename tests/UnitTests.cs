@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 5: units that follow grid paths, and target sets.
+/// Units that follow grid paths, and target sets.
 /// </summary>
 public class UnitTests
 {
